@@ -206,6 +206,8 @@ public class MG_RoundScreenHandler : MonoBehaviour
         if (GuesstoGame.Instance.Statistics.RoundsPlayed.Equals(GuesstoGame.Instance.Settings.Rounds))
         {
             Menu_Points.gameOver = true;
+            // The points screen was shown before the game ended, so its tap text follows here.
+            Menu_Points.UpdateTapText();
         }
         else
         {
