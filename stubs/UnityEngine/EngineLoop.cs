@@ -31,12 +31,9 @@ namespace UnityEngine
         {
             building = true;
             try { build(); } finally { building = false; }
-            foreach (GameObject g in Live().Where(g => g.activeInHierarchy).ToList())
+            foreach (GameObject root in roots.ToList())
             {
-                foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().Where(mb => !mb.awoken).ToList())
-                {
-                    Activate(mb);
-                }
+                ActivateTree(root, true);
             }
         }
 
@@ -164,6 +161,18 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Awake and OnEnable for the behaviours of a tree's active objects; only the never-awoken ones when onlyNew.</summary>
+        static void ActivateTree(GameObject g, bool onlyNew)
+        {
+            foreach (GameObject o in g.Tree().Where(o => o.activeInHierarchy).ToList())
+            {
+                foreach (MonoBehaviour mb in o.components.OfType<MonoBehaviour>().Where(mb => !onlyNew || !mb.awoken).ToList())
+                {
+                    Activate(mb);
+                }
+            }
+        }
+
         internal static void SetActive(GameObject g, bool value)
         {
             if (g.activeSelfField == value)
@@ -181,15 +190,9 @@ namespace UnityEngine
                 }
             }
             g.activeSelfField = value;
-            if (value && lifeCycle && g.activeInHierarchy)
+            if (value && lifeCycle)
             {
-                foreach (GameObject o in g.Tree().Where(o => o.activeInHierarchy).ToList())
-                {
-                    foreach (MonoBehaviour mb in o.components.OfType<MonoBehaviour>().ToList())
-                    {
-                        Activate(mb);
-                    }
-                }
+                ActivateTree(g, false);
             }
         }
 
@@ -323,15 +326,9 @@ namespace UnityEngine
             }
             copy.name = original.name + "(Clone)";
             roots.Add(copy);
-            if (!building && copy.activeInHierarchy)
+            if (!building)
             {
-                foreach (GameObject g in copy.Tree().Where(g => g.activeInHierarchy).ToList())
-                {
-                    foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
-                    {
-                        Activate(mb);
-                    }
-                }
+                ActivateTree(copy, false);
             }
             return copy;
         }
