@@ -32,6 +32,9 @@ public class MG_PauseScreenHandler : MonoBehaviour
     public void RestartGame()
     {
         GuesstoGame.Instance.Restart();
+        // Restart sets the first team's turn, so both pictures show it, as DisplayFirstTeam sets them.
+        RoundScreenHandler.TeamReadyScreen.NewTeamImage.sprite = GuesstoGame.Instance.Statistics.Teams[0].Picture;
+        RoundScreenHandler.ActualTeamImage.sprite = GuesstoGame.Instance.Statistics.Teams[0].Picture;
 
         RoundScreenHandler.gameObject.SetActive(false);
 
