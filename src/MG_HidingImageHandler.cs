@@ -58,9 +58,9 @@ public class MG_HidingImageHandler : MonoBehaviour {
                 // current angle.
                 float value = snapSpeed * ((-1)*Mathf.Sign(currentAngle));
                 this.transform.Rotate(0f, 0f, value * Time.deltaTime, Space.Self);
-                // Turns eulerAngles.z (0..360) back into a signed angle; for example, z = 350 with
-                // a negative angle gives -360 + 350 = -10.
-                currentAngle = Mathf.Sign(currentAngle) * 360 - Mathf.Sign(currentAngle) * this.transform.eulerAngles.z;
+                // Turns eulerAngles.z (0..360) back into a signed angle; for example, z = 350
+                // gives 350 - 360 = -10 and z = 15 gives 15.
+                currentAngle = this.transform.eulerAngles.z > 180 ? this.transform.eulerAngles.z - 360 : this.transform.eulerAngles.z;
                 OnAngleChanged(currentAngle);  
             }
         }

@@ -351,6 +351,8 @@ public class PlayTests : GameTest
         StartGame(2);
         BuildMainGame();
         StartTurn();
+        round.EndMove();
+        round.StartMove();
         round.WordCorrect();
         Frames(120);
         pause.EnablePauseMenu();
@@ -363,6 +365,8 @@ public class PlayTests : GameTest
         Assert.False(round.gameObject.activeSelf || pause.gameObject.activeSelf);
         Assert.True(points.gameObject.activeSelf);
         Assert.False(round.clockHandler.timerPaused);
+        Assert.Same(Team(0).Picture, round.TeamReadyScreen.NewTeamImage.sprite);
+        Assert.Same(Team(0).Picture, round.ActualTeamImage.sprite);
 
         pause.GoToMainMenu();
         Frames();
@@ -390,6 +394,18 @@ public class PlayTests : GameTest
         Frames(3);
         Assert.Same(card.hidingSprites[1], card.UI_HidingImage.sprite);
         Frames(10);
+        Assert.Same(card.hidingSprites[0], card.UI_HidingImage.sprite);
+        Assert.Equal(0f, card.transform.eulerAngles.z, 3);
+
+        // A flick from a covered tilt straight to a positive one, then a drop.
+        card.OnUserDrag();
+        Input.mousePosition = new Vector3(100, -30, 0);
+        Frames();
+        Assert.Same(card.hidingSprites[3], card.UI_HidingImage.sprite);
+        Input.mousePosition = new Vector3(100, 30, 0);
+        Frames();
+        card.OnUserDrop();
+        Frames(15);
         Assert.Same(card.hidingSprites[0], card.UI_HidingImage.sprite);
         Assert.Equal(0f, card.transform.eulerAngles.z, 3);
     }
