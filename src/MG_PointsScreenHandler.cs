@@ -27,9 +27,10 @@ public class MG_PointsScreenHandler : MonoBehaviour
                 gameObject.SetActive(false);
                 RoundScreenHandler.gameObject.SetActive(true);
 
-                // The first LocalizeText under NewRoundInterface gets the current round number.
-                NewRoundInterface.GetComponentsInChildren<LocalizeText>()[0].StartWithParams(GuesstoGame.Instance.Statistics.RoundsPlayed);
+                // Activated first: the lookup below skips inactive objects. The first LocalizeText
+                // under NewRoundInterface then gets the current round number.
                 NewRoundInterface.SetActive(true);
+                NewRoundInterface.GetComponentsInChildren<LocalizeText>()[0].StartWithParams(GuesstoGame.Instance.Statistics.RoundsPlayed);
             }
             else
             {

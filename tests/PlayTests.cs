@@ -241,8 +241,8 @@ public class PlayTests : GameTest
     {
         StartGame(2, 2);
         BuildMainGame();
-        Assert.Equal("Runde 1 von 2", round.roundCountText.text);
         StartTurn();
+        Assert.Equal("Runde 1 von 2", round.roundCountText.text);
         round.WordCorrect();
         round.WordCorrect();
         round.EndMove();
