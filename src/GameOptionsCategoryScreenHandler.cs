@@ -77,9 +77,9 @@ public class GameOptionsCategoryScreenHandler : MonoBehaviour {
 
     public void SubmitCategories() {
         // find if category list has changed
-        bool hasChanged = false;
-        // Only additions count as a change; a selection that merely drops categories from the
-        // current set is not submitted.
+        // A different count is a change too, so a selection that only drops categories is
+        // submitted as well.
+        bool hasChanged = EditedCategory.Count != OptionsScreenHandler.actualCat.Categories.Count;
         for (int i = 0; i < EditedCategory.Count && !hasChanged; i++) {
             if (!OptionsScreenHandler.actualCat.Categories.Contains(EditedCategory[i])) {
                 hasChanged = true;
@@ -88,7 +88,8 @@ public class GameOptionsCategoryScreenHandler : MonoBehaviour {
         }
 
         if (hasChanged) {
-            OptionsScreenHandler.SetEditedCategorySet(EditedCategory);
+            // A copy, so later edits change the set only when they are submitted.
+            OptionsScreenHandler.SetEditedCategorySet(new List<Category>(EditedCategory));
         }
 
         // Closes the editor by hiding the parent panel.

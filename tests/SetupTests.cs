@@ -218,6 +218,12 @@ public class SetupTests : GameTest
         Assert.Equal(0, edited.VideosToUnlock);
         options.SwitchCategoryLeft();
         Assert.True(options.StartGame.interactable);
+
+        options.OpenCategoryEditor();
+        labels[2].SelectLabel();
+        Assert.Equal(new[] { "Food", "Movies" }, options.actualCat.Categories.Select(c => c.Cname));
+        editor.SubmitCategories();
+        Assert.Equal(new[] { "Food" }, options.actualCat.Categories.Select(c => c.Cname));
     }
 
     [Fact]
