@@ -17,7 +17,7 @@ public class SettingScreenHandler : MonoBehaviour
     public GameObject ui_attention_reusewords;
     /// <summary>
     /// Stays false while Start fills the sliders, so the volume handlers do not write back those
-    /// values unless sound is muted.
+    /// values, muted or not.
     /// </summary>
     bool UserValuesInitiated;
 
@@ -39,7 +39,7 @@ public class SettingScreenHandler : MonoBehaviour
     {
         // While sound is muted, any slider move unmutes it. The other slider is set back to its
         // stored volume.
-        if (UserValuesInitiated || UserSettingsHandler.Instance.SoundMuted)
+        if (UserValuesInitiated)
         {
             // Sound war aus
             if (UserSettingsHandler.Instance.SoundMuted)
@@ -59,7 +59,7 @@ public class SettingScreenHandler : MonoBehaviour
 
     public void UpdateEffectVolume()
     {
-        if (UserValuesInitiated || UserSettingsHandler.Instance.SoundMuted)
+        if (UserValuesInitiated)
         {
             // Sound war aus
             if (UserSettingsHandler.Instance.SoundMuted)

@@ -28,6 +28,9 @@ public class MenuTests : GameTest
             settings = Make<SettingScreenHandler>("Settings");
             settings.ui_music_volume = Make<Slider>("Music");
             settings.ui_effect_volume = Make<Slider>("Effects");
+            settings.ui_music_volume.value = settings.ui_effect_volume.value = 1f;
+            settings.ui_music_volume.onValueChanged.AddListener(settings.UpdateMusicVolume);
+            settings.ui_effect_volume.onValueChanged.AddListener(settings.UpdateEffectVolume);
             settings.ui_ReuseWords = Make<Toggle>("Reuse");
             settings.ui_lang_text = Localized("UI_SETTINGS_Language");
             settings.ui_reset_dialog = Hidden("ResetDialog");
@@ -90,16 +93,17 @@ public class MenuTests : GameTest
         Assert.Equal(0.5f, settings.ui_effect_volume.value);
 
         settings.ui_music_volume.value = 0.8f;
-        settings.UpdateMusicVolume();
         Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"));
         Assert.Equal(0.8f, start.Audio.musicAudioSource.volume);
 
         start.Settings.SoundMuted = true;
-        settings.ui_music_volume.value = 0f;
+        settings = BuildSettings();
+        Assert.True(start.Settings.SoundMuted);
+        Assert.Equal(0f, settings.ui_music_volume.value);
         settings.ui_effect_volume.value = 0.3f;
-        settings.UpdateEffectVolume();
         Assert.False(start.Settings.SoundMuted);
         Assert.Equal(0.8f, settings.ui_music_volume.value);
+        Assert.Equal(0.8f, PlayerPrefs.GetFloat("MusicVolume"));
         Assert.Equal(0.3f, start.Audio.effectAudioSource.volume);
         Assert.Equal(0.3f, PlayerPrefs.GetFloat("EffectVolume"));
     }

@@ -63,7 +63,22 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        public float value { get; set; }
+        private float current;
+        /// <summary>As in the engine, a changed value calls the listeners the scene wired.</summary>
+        public Events.UnityEvent onValueChanged = new Events.UnityEvent();
+
+        public float value
+        {
+            get { return current; }
+            set
+            {
+                if (current != value)
+                {
+                    current = value;
+                    onValueChanged.Invoke();
+                }
+            }
+        }
     }
 
     public class ScrollRect : UIBehaviour
