@@ -217,8 +217,10 @@ public class GameOptionsScreenHandler : MonoBehaviour {
         switch (showResult) {
             case ShowResult.Finished:
                 UserSettingsHandler.Instance.VideosWatched++;
-                // Start is called again by hand to refresh the counter label.
+                // Start is called again by hand to refresh the counter label; the shown set's lock
+                // badge and the start button follow the new count.
                 VideosWatchedCounter.Start();
+                UpdateCategoryText();
                 break;
             case ShowResult.Skipped:
                 break;

@@ -230,6 +230,8 @@ public class SetupTests : GameTest
     public void AFinishedVideoCountsOneMoreWatchedAndOthersNothing()
     {
         GameOptionsScreenHandler options = BuildOptions(GuesstoGameSettings.GameMode.Draw);
+        AddTeamToggle(options, 1).ToggleTeam(false);
+        options.SwitchCategoryRight();
         Assert.Equal("0", options.VideosWatchedCounter.Label_VideoCounter.text);
         options.WatchRewardedVideo();
         Assert.True(options.VideoCouldNotLoadDialog.activeSelf);
@@ -245,5 +247,11 @@ public class SetupTests : GameTest
         Advertisement.MakeReady(ShowResult.Failed);
         options.WatchRewardedVideo();
         Assert.Equal(1, UserSettingsHandler.Instance.VideosWatched);
+        Assert.False(options.StartGame.interactable);
+
+        Advertisement.MakeReady(ShowResult.Finished);
+        options.WatchRewardedVideo();
+        Assert.False(options.VideosToUnlock.transform.parent.gameObject.activeSelf);
+        Assert.True(options.StartGame.interactable);
     }
 }
