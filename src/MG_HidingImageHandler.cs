@@ -72,8 +72,8 @@ public class MG_HidingImageHandler : MonoBehaviour {
     /// </summary>
     private void OnAngleChanged(float newAngle) {
         for (int i =0; i < hidingSprites.Length; i++) {
-            float lowerBorder = MaximumNegativeAngle * ((float)i / (float)hidingSprites.Length) - 0.01f;
-            float higherBorder = MaximumNegativeAngle * ((float)(i+1) / (float)hidingSprites.Length);
+            float lowerBorder = MaximumNegativeAngle * ((float)i / hidingSprites.Length) - 0.01f;
+            float higherBorder = MaximumNegativeAngle * ((float)(i+1) / hidingSprites.Length);
             // The AngleStep check skips setting a sprite that is already shown.
             if (newAngle < lowerBorder && newAngle > higherBorder && AngleStep != i) {
                 AngleStep = i;
