@@ -194,12 +194,10 @@ public class GameOptionsScreenHandler : MonoBehaviour {
     public void WatchRewardedVideo() {
         var getPlacement = "rewardedVideo";
 
-        Action<ShowResult> resultCallback = FuelRewardCallBack;
-
         if (string.IsNullOrEmpty(getPlacement)) {
             getPlacement = null;
         }
-        ShowOptions options = new ShowOptions() { resultCallback = resultCallback };
+        ShowOptions options = new ShowOptions() { resultCallback = FuelRewardCallBack };
 
         // Shows the could-not-load dialog instead when no ad is ready.
         if (Advertisement.IsReady(getPlacement)) {
