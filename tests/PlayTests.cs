@@ -241,8 +241,8 @@ public class PlayTests : GameTest
     {
         StartGame(2, 2);
         BuildMainGame();
-        StartTurn();
         Assert.Equal("Runde 1 von 2", round.roundCountText.text);
+        StartTurn();
         round.WordCorrect();
         round.WordCorrect();
         round.EndMove();
@@ -336,6 +336,7 @@ public class PlayTests : GameTest
         Assert.True(AudioController.Instance.musicAudioSource.isPlaying);
         Assert.Equal(new[] { 0, 0, 0, 0 }, game.Statistics.Teams.Select(t => t.Points));
         Assert.Equal(1, game.Statistics.RoundsPlayed);
+        Assert.Equal("Runde 1 von 8", round.roundCountText.text);
         Assert.True(points.gameObject.activeSelf);
         Assert.False(winner.gameObject.activeSelf);
 
